@@ -84,7 +84,7 @@ public class CharacterManager : MonoBehaviour
     }
 
     private void SavePlayerData() {
-        var gameManager = GameManager.Instance;
+        var gameManager = Singleton<GameManager>.Instance;
         // With no GameManager present, saving still happens; only an existing manager can veto it.
         if (gameManager == null || gameManager.IsSave()) {
             XmlPath.SetByPlatform("player_data", playerData);
@@ -92,7 +92,7 @@ public class CharacterManager : MonoBehaviour
     }
 
     private void SaveLeagueData() {
-        var gameManager = GameManager.Instance;
+        var gameManager = Singleton<GameManager>.Instance;
         if (gameManager == null || gameManager.IsSave()) {
             XmlPath.SetByPlatform("league_data", leagueData);
         }
@@ -115,7 +115,7 @@ public class CharacterManager : MonoBehaviour
             champions.Add(leagueDataset.GetChampions()[i]);
         }
 
-        var tutorialManager = TutorialManager.Instance;
+        var tutorialManager = Singleton<TutorialManager>.Instance;
         // The tutorial data flag isFirstLeague decides ordering: when it is false the champions
         // keep dataset order.
         if (tutorialManager != null && tutorialManager.GetData().isFirstLeague is false) {
@@ -594,7 +594,7 @@ public class CharacterManager : MonoBehaviour
             ResetLeague();
         }
 
-        var tutorial = TutorialManager.Instance;
+        var tutorial = Singleton<TutorialManager>.Instance;
         // Requires a TutorialManager instance; marks the first league as done so later seasons use
         // dataset order.
         if (tutorial.GetData().isFirstLeague) {

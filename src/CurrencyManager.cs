@@ -34,7 +34,7 @@ public class CurrencyManager : MonoBehaviour
     }
 
     private void Save() {
-        var gameManager = GameManager.Instance;
+        var gameManager = Singleton<GameManager>.Instance;
         if (gameManager == null || gameManager.IsSave()) {
             XmlPath.SetByPlatform("currency_data", currencyData);
         }
@@ -46,7 +46,7 @@ public class CurrencyManager : MonoBehaviour
 
     public void Collect(Currency currency, int value) {
         switch (currency) {
-            case Currency.Coin:
+            case Currency.coin:
                 currencyData.coin += value;
                 break;
         }
@@ -59,7 +59,7 @@ public class CurrencyManager : MonoBehaviour
     /// </summary>
     public void Pay(Currency currency, double value) {
         switch (currency) {
-            case Currency.Coin:
+            case Currency.coin:
                 currencyData.coin -= value;
                 if (currencyData.coin <= 0) {
                     currencyData.coin = 0;
@@ -75,7 +75,7 @@ public class CurrencyManager : MonoBehaviour
     public double GetCurrency(Currency currency) {
         var result = 0d;
         switch (currency) {
-            case Currency.Coin:
+            case Currency.coin:
                 result = currencyData.coin;
                 break;
         }

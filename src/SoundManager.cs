@@ -18,14 +18,14 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public void Play(AUDIO_KIND kind, AudioClip clip, bool isLoop = false)
     {
-        AudioManager manager = AudioManager.Instance;
+        AudioManager manager = Singleton<AudioManager>.Instance;
         if (manager == null || clip == null) return;
         manager.Play(kind, clip, isLoop);
     }
 
     public void Stop(AUDIO_KIND kind)
     {
-        AudioManager manager = AudioManager.Instance;
+        AudioManager manager = Singleton<AudioManager>.Instance;
         if (manager != null) manager.Stop(kind);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
 

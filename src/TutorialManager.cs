@@ -29,7 +29,7 @@ public class TutorialManager : MonoBehaviour
 
     private void Save()
     {
-        GameManager manager = GameManager.Instance;
+        GameManager manager = Singleton<GameManager>.Instance;
         // With no GameManager the data is still written; listeners are notified whether or not it
         // was saved.
         if (manager == null || manager.IsSave())

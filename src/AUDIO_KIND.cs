@@ -1,0 +1,1 @@
+public enum AUDIO_KIND { SOUND, MUSIC, ALL }

@@ -1,0 +1,4 @@
+/// <summary>
+/// How a rewarded ad ended: watched to the end, or not shown.
+/// </summary>
+public enum AdState { finished, failed }

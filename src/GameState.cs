@@ -1,0 +1,1 @@
+public enum GameState { None, Menu, Play, Clear }

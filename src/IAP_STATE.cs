@@ -1,0 +1,1 @@
+public enum IAP_STATE { DONE }

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// A HUD health label and the fighter it shows.
+/// </summary>
+[Serializable]
+public class LblCharacter
+{
+    public Character character;
+    public LblHp lblHp;
+}

@@ -1,0 +1,1 @@
+public enum RoundSide { none, left, right }

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using StandIn;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh start for each test: an empty save folder, no scene objects, normal time and no
+/// handlers left on the game's events by earlier tests.
+/// </summary>
+public sealed class World : IDisposable
+{
+    public readonly string Saves = Path.Combine(Path.GetTempPath(), "boxing-tests-" + Guid.NewGuid().ToString("N"));
+
+    public World()
+    {
+        Directory.CreateDirectory(Saves);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Saves);
+        Engine.RegisterScene("Empty", () => { });
+        Engine.LoadScene("Empty");
+        foreach (Type t in new[] { typeof(GameState), typeof(Dialog), typeof(CurrencyData), typeof(CurrencyEvent), typeof(TutorialData),
+            typeof(StoreData), typeof(AudioData), typeof(Atlas), typeof(IAP_STATE), typeof(AdState), typeof(UnitDeathEvent), typeof(VibrateEvent) })
+        {
+            Type events = typeof(Eventon<>).MakeGenericType(t);
+            foreach (string name in new[] { "EventStatic", "EventDynamic" })
+            {
+                events.GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            }
+        }
+        Time.timeScale = 1;
+        Engine.Online = true;
+        Store.PayNext = false;
+        Record.Clear();
+    }
+
+    public string File(string name) => Path.Combine(Saves, name);
+
+    public void Dispose()
+    {
+        Engine.LoadScene("Empty");
+        Directory.Delete(Saves, true);
+    }
+}
