@@ -650,9 +650,9 @@ public class CharacterManager : MonoBehaviour
         }
 
         // Load Saved leaguage data file
-        if (File.Exists(PlatformPath.GetPath(PlatformPath.GetPlatform()) + "leaguage_data.xml"))
+        if (File.Exists(PlatformPath.GetPath(PlatformPath.GetPlatform()) + "league_data.xml"))
         {
-            leagueData = XmlPath.GetByPlatform<LeaguageData>("leaguage_data");
+            leagueData = XmlPath.GetByPlatform<LeaguageData>("league_data");
             var list = new List<string>();
             foreach (var leagueBase in leagueData.bases) {
                 list.Add(leagueBase.champion);

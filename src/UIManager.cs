@@ -23,14 +23,11 @@ public class UIManager : MonoBehaviour
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
             Dialog dialog = transform.GetChild(i).GetComponent<Dialog>();
-            if (dialog.IsNull() || !dialog.gameObject.activeSelf)
+            if (dialog.IsNull() || !dialog.gameObject.activeSelf || !dialog.Cancelable)
             {
                 continue;
             }
-            if (dialog.Cancelable)
-            {
-                dialog.OnBackPressed();
-            }
+            dialog.OnBackPressed();
             return;
         }
     }

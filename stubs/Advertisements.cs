@@ -43,7 +43,7 @@ namespace UnityEngine.Advertisements
                 foreach (IUnityAdsListener l in Live()) l.OnUnityAdsDidError("Placement " + placementId + " is not ready");
                 return;
             }
-            Record.Ads.Add(placementId);
+            Recorder.Ads.Add(placementId);
             foreach (IUnityAdsListener l in Live()) l.OnUnityAdsDidStart(placementId);
             Engine.nextFrame.Add(() =>
             {
@@ -61,7 +61,7 @@ namespace UnityEngine.Advertisements
         {
             public static void SetPosition(BannerPosition position) { }
 
-            public static void Show(string placementId) => Record.Ads.Add("banner " + placementId);
+            public static void Show(string placementId) => Recorder.Ads.Add("banner " + placementId);
         }
     }
 }

@@ -171,11 +171,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Record.Logs.Add(message?.ToString() ?? "Null");
+        public static void Log(object message) => Recorder.Logs.Add(message?.ToString() ?? "Null");
 
         public static void LogException(Exception exception)
         {
-            Record.Errors.Add(exception.ToString());
+            Recorder.Errors.Add(exception.ToString());
             Console.Error.WriteLine(exception);
         }
     }
@@ -209,7 +209,7 @@ namespace UnityEngine
         /// <summary>Nothing is opened here: the address is recorded and printed.</summary>
         public static void OpenURL(string url)
         {
-            Record.Urls.Add(url);
+            Recorder.Urls.Add(url);
             Console.WriteLine("open url: " + url);
         }
     }

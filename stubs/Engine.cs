@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 namespace StandIn
 {
     /// <summary>What the game made heard or opened, for the host to show.</summary>
-    public static class Record
+    public static class Recorder
     {
         public static readonly List<string> Sounds = new List<string>();
         public static readonly List<string> Urls = new List<string>();
@@ -170,7 +170,7 @@ namespace StandIn
                 {
                     t = int.TryParse(parts[i], out int index)
                         ? (index < t.childCount ? t.GetChild(index) : null)
-                        : t.children.FirstOrDefault(c => c.gameObject.name == parts[i] && c.gameObject.activeInHierarchy);
+                        : t.children.FirstOrDefault(c => c.gameObject.name == parts[i]);
                 }
                 if (t != null) return t.gameObject;
             }

@@ -68,6 +68,7 @@ namespace UnityEngine
         public ContactPoint2D[] contacts { get; internal set; }
     }
 
+    [Serializable]
     public struct LayerMask
     {
         public int value;

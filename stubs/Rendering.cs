@@ -99,9 +99,9 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
-            Record.Sounds.Add(name + ": " + clip.name + (m_Mute ? " (muted)" : ""));
+            Recorder.Sounds.Add(name + ": " + clip.name + (m_Mute ? " (muted)" : ""));
         }
 
-        public void Stop() => Record.Sounds.Add(name + ": stop");
+        public void Stop() => Recorder.Sounds.Add(name + ": stop");
     }
 }

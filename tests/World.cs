@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using StandIn;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -31,10 +32,32 @@ public sealed class World : IDisposable
         Time.timeScale = 1;
         Engine.Online = true;
         Store.PayNext = false;
-        Record.Clear();
+        Recorder.Clear();
     }
 
     public string File(string name) => Path.Combine(Saves, name);
+
+    /// <summary>Loads the game's Main scene as the example builds it and runs its first frame.</summary>
+    public void Main(bool isSave = true)
+    {
+        Scenes.Register();
+        Engine.LoadScene("Main");
+        if (!isSave) Inspector.Set(Object.FindObjectOfType<GameManager>(), "isSave", false);
+        Engine.Step();
+    }
+
+    public static T Find<T>() where T : Component => Object.FindObjectOfType<T>();
+
+    public static GameObject At(string path) => Engine.Find(path);
+
+    public static string Text(string path) => At(path).GetComponent<UnityEngine.UI.Text>().text;
+
+    /// <summary>A tap on the object at path, then a frame.</summary>
+    public static void Click(string path)
+    {
+        Xunit.Assert.True(Engine.Click(At(path)), path + " did not respond");
+        Engine.Step();
+    }
 
     public void Dispose()
     {
