@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class ScreenPrinter
 {
-    private static int sounds, urls, ads, errors;
+    private static int sounds, ads, errors;
 
     public static string Show()
     {
@@ -36,7 +36,6 @@ public static class ScreenPrinter
         }
         if (Time.timeScale == 0) sb.AppendLine("(time stopped)");
         New(sb, "sound", Recorder.Sounds, ref sounds);
-        New(sb, "opened", Recorder.Urls, ref urls);
         New(sb, "ad", Recorder.Ads, ref ads);
         New(sb, "error", Recorder.Errors, ref errors);
         return sb.ToString();
@@ -62,6 +61,11 @@ public static class ScreenPrinter
     private static string Texts(GameObject go) =>
         string.Join(" ", go.GetComponentsInChildrenText().Where(t => !string.IsNullOrEmpty(t)));
 
+    /// <summary>The marker icons shown on a button, by name.</summary>
+    private static string Marks(GameObject go) =>
+        string.Join(" ", Children(go).Where(c => c.gameObject.name.StartsWith("ico") && c.GetComponent<Image>() != null)
+            .Select(c => "(" + c.gameObject.name + ")"));
+
     private static void Node(StringBuilder sb, GameObject go, string path, int depth)
     {
         Button button = go.GetComponent<Button>();
@@ -70,8 +74,15 @@ public static class ScreenPrinter
         List<Transform> children = Children(go).ToList();
         if (button != null)
         {
-            string label = Texts(go);
-            sb.AppendLine("[" + path + "]" + (label == "" ? "" : " " + label) + (button.interactable ? "" : " (disabled)"));
+            string label = string.Join(" ", new[] { Texts(go), Marks(go) }.Where(t => t != ""));
+            bool frame = button.image == null || button.image.enabled;
+            sb.AppendLine("[" + path + "]" + (label == "" ? "" : " " + label) + (frame ? "" : " (no frame)") + (button.interactable ? "" : " (disabled)"));
+            return;
+        }
+        Image bar = go.GetComponent<Image>();
+        if (bar != null && go.name.StartsWith("img") && children.Count == 0)
+        {
+            sb.AppendLine(path + " fill " + bar.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
             return;
         }
         if (slider != null)
@@ -84,7 +95,9 @@ public static class ScreenPrinter
         if (row)
         {
             IEnumerable<string> cells = children.Select(c => c.GetComponent<Text>() != null ? c.GetComponent<Text>().text
-                : c.GetComponent<Image>() != null ? "(" + c.gameObject.name + ")" : "").Where(s => !string.IsNullOrEmpty(s));
+                : c.GetComponent<Image>() == null ? ""
+                : c.GetComponent<Image>().fillAmount < 1 ? c.gameObject.name + " " + c.GetComponent<Image>().fillAmount.ToString("0.00", CultureInfo.InvariantCulture)
+                : "(" + c.gameObject.name + ")").Where(s => !string.IsNullOrEmpty(s));
             sb.AppendLine(path + ": " + string.Join(" | ", cells));
             return;
         }

@@ -161,9 +161,7 @@ public class ShopAdapter : ToggleBehaviour
 					skin.mid.color = EquiptmentMng.GetSkin(index).color;
 				}
 				itemName = null;
-				// Skin price is read from the hair list at the same index, so hair prices must
-				// cover every skin index.
-				price = EquiptmentMng.GetHair(index).price;
+				price = EquiptmentMng.GetSkin(index).price;
 				txtPriceMsg = GameConfig.GetCurrency(price);
 				EnablePrice(true);
 				// Skin and face items have no locked state here; they always show a price and mark

@@ -170,15 +170,28 @@ namespace StandIn
                 {
                     t = int.TryParse(parts[i], out int index)
                         ? (index < t.childCount ? t.GetChild(index) : null)
-                        : t.children.FirstOrDefault(c => c.gameObject.name == parts[i]);
+                        : Below(t, parts[i]);
                 }
                 if (t != null) return t.gameObject;
             }
             return null;
         }
 
+        /// <summary>The child of that name, else the nearest descendant of that name.</summary>
+        private static Transform Below(Transform t, string name)
+        {
+            Queue<Transform> queue = new Queue<Transform>(t.children);
+            while (queue.Count > 0)
+            {
+                Transform c = queue.Dequeue();
+                if (c.gameObject.name == name) return c;
+                foreach (Transform child in c.children) queue.Enqueue(child);
+            }
+            return null;
+        }
+
         // ---------------- messages ----------------
-        private static bool Live(Behaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
+        private static bool Live(MonoBehaviour b) => b.live && !b.destroyed;
 
         private static List<MonoBehaviour> Behaviours()
         {
@@ -234,47 +247,37 @@ namespace StandIn
             }
         }
 
-        /// <summary>Awake once, then OnEnable when enabled: what a component gets on becoming live.</summary>
-        internal static void Wake(Component c)
+        /// <summary>Brings a component up to date with its object's active state and its enabled
+        /// flag: Awake the first time its object is active, then OnEnable or OnDisable as it comes
+        /// alive or stops; an inactive object's coroutines stop.</summary>
+        internal static void Refresh(Component c)
         {
             if (!(c is MonoBehaviour mb) || c.destroyed) return;
-            if (!mb.awoken)
+            bool active = mb.gameObject.activeInHierarchy;
+            if (active && !mb.awoken)
             {
                 mb.awoken = true;
                 Send(mb, "Awake");
             }
-            if (mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed) Send(mb, "OnEnable");
+            bool live = mb.gameObject.activeInHierarchy && mb.enabled && !mb.destroyed;
+            if (live && !mb.live)
+            {
+                mb.live = true;
+                Send(mb, "OnEnable");
+            }
+            else if (!live && mb.live)
+            {
+                mb.live = false;
+                Send(mb, "OnDisable");
+            }
+            if (!mb.gameObject.activeInHierarchy) mb.StopAllCoroutines();
         }
 
-        internal static void Toggle(Behaviour b, bool on)
-        {
-            if (!(b is MonoBehaviour mb)) return;
-            if (on) Wake(mb);
-            else Send(mb, "OnDisable");
-        }
-
-        /// <summary>Brings the cached active-in-hierarchy state of go and below up to date, sending
-        /// Awake/OnEnable or OnDisable where it changes.</summary>
+        /// <summary>Refreshes every component of go and below, parents first.</summary>
         internal static void RefreshActive(GameObject go)
         {
-            bool now = go.ComputeActive();
-            if (now != go.activeCache)
-            {
-                go.activeCache = now;
-                foreach (Component c in go.components.ToList())
-                {
-                    if (now) Wake(c);
-                    else if (c is MonoBehaviour mb)
-                    {
-                        if (mb.enabled && mb.awoken) Send(mb, "OnDisable");
-                        mb.StopAllCoroutines();
-                    }
-                }
-            }
-            foreach (Transform child in go.transform.children.ToList())
-            {
-                RefreshActive(child.gameObject);
-            }
+            foreach (Component c in go.components.ToList()) Refresh(c);
+            foreach (Transform child in go.transform.children.ToList()) RefreshActive(child.gameObject);
         }
 
         // ---------------- coroutines ----------------
@@ -350,9 +353,10 @@ namespace StandIn
 
         private static void DestroyComponent(Component c)
         {
-            if (c is MonoBehaviour mb && c.gameObject.activeInHierarchy)
+            if (c is MonoBehaviour mb)
             {
-                if (mb.enabled && mb.awoken) Send(mb, "OnDisable");
+                if (mb.live) Send(mb, "OnDisable");
+                mb.live = false;
                 if (mb.awoken) Send(mb, "OnDestroy");
                 mb.StopAllCoroutines();
             }
@@ -370,11 +374,11 @@ namespace StandIn
                 {
                     if (c is MonoBehaviour mb)
                     {
-                        if (go.activeCache && mb.enabled && mb.awoken) Send(mb, "OnDisable");
+                        if (mb.live) Send(mb, "OnDisable");
+                        mb.live = false;
                         mb.StopAllCoroutines();
                     }
                 }
-                go.activeCache = false;
             }
             foreach (GameObject go in all)
             {

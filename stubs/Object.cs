@@ -80,7 +80,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset;
-        internal bool activeCache;
         private bool active = true;
 
         public Transform transform { get; private set; }
@@ -98,16 +97,22 @@ namespace UnityEngine
             transform = new Transform();
             transform.Attach(this);
             components.Add(transform);
-            if (asset) return;
-            Engine.AddRoot(this);
-            activeCache = true;
+            if (!asset) Engine.AddRoot(this);
         }
 
         public GameObject gameObject => this;
 
         public bool activeSelf => active;
 
-        public bool activeInHierarchy => activeCache;
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (isAsset || destroyed || !active) return false;
+                Transform p = transform.parent;
+                return p == null || p.gameObject.activeInHierarchy;
+            }
+        }
 
         public void SetActive(bool value)
         {
@@ -116,20 +121,13 @@ namespace UnityEngine
             Engine.RefreshActive(this);
         }
 
-        internal bool ComputeActive()
-        {
-            if (isAsset || destroyed || !active) return false;
-            Transform p = transform.parent;
-            return p == null || p.gameObject.activeCache;
-        }
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
         {
             Component c = AddComponentSilently(type);
             Serializer.Defaults(c);
-            if (activeCache) Engine.Wake(c);
+            Engine.Refresh(c);
             return c;
         }
 
@@ -205,7 +203,7 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
-                if (gameObject.activeInHierarchy) Engine.Toggle(this, value);
+                Engine.Refresh(this);
             }
         }
     }
@@ -244,6 +242,7 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal bool awoken;
+        internal bool live;
         internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine)
