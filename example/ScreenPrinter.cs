@@ -31,6 +31,10 @@ public static class ScreenPrinter
         {
             Fighter(sb, "player", game.GetPlayer());
             Fighter(sb, "enemy", game.GetEnemy());
+            if (game.GetUIPool() != null)
+            {
+                foreach (string hit in game.GetUIPool().gameObject.GetComponentsInChildrenText().Where(t => !string.IsNullOrEmpty(t))) sb.AppendLine("hit text: " + hit);
+            }
             Camera camera = Camera.main;
             if (camera != null) sb.AppendLine("camera " + Point(camera.transform.position));
         }

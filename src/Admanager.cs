@@ -43,6 +43,7 @@ public class Admanager : MonoBehaviour, IUnityAdsListener
         else
         {
             Debug.Log("Rewarded ad is not ready!");
+            UINoAd.Show();
         }
     }
 
@@ -91,6 +92,7 @@ public class Admanager : MonoBehaviour, IUnityAdsListener
         {
             //보상
             Debug.Log("PLAYER SHOULD BE REWARDED!");
+            Eventon<AdState>.Trigger(AdState.finished);
         }
     }
 }

@@ -61,7 +61,7 @@ public class MainCamera : ToggleBehaviour
 		{
 			// Half the player-to-enemy offset added to the player position gives the midpoint;
 			// player at (4,2) and enemy at (0,0) put the camera at (2,1).
-			Vector2 fixedDistance = (Vector2)(player.transform.position - enemy.transform.position);
+			Vector2 fixedDistance = (Vector2)(enemy.transform.position - player.transform.position);
 			Vector2 distance = new Vector2(fixedDistance.x / 2, fixedDistance.y / 2);
 			transform.position = new Vector3(player.transform.position.x + distance.x, player.transform.position.y + distance.y, transform.position.z);
 		}

@@ -106,10 +106,10 @@ public class UIRevice : Dialog<UIRevice> {
 
         PlaySound();
 
-        // Each step subtracts 9 and waits 1 second; with revivalTime 30 the shown values are 21,
-        // 12, 3, -6, and the next step closes.
+        // Each step takes 1 second off and waits 1 second; with revivalTime 10 the shown values are
+        // 9, 8, ... 0, and the next step closes.
         if (revivalTime > 0) {
-            revivalTime -= 9;
+            revivalTime -= 1;
 
             if (imgTimer != null) {
                 imgTimer.fillAmount = revivalTime / GameConfig.revivalTime;

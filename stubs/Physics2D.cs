@@ -146,7 +146,8 @@ namespace UnityEngine
             }
             touching.Clear();
             touching.UnionWith(now);
-            foreach ((Collider2D a, Collider2D b) in begun)
+            // Touches that begin together come in no fixed order.
+            foreach ((Collider2D a, Collider2D b) in begun.OrderBy(_ => Random.Range(0f, 1f)).ToList())
             {
                 Vector2 point = a.Center + (b.Center - a.Center).normalized * a.Radius;
                 Enter(a, b, point);

@@ -32,6 +32,7 @@ public sealed class World : IDisposable
         Time.timeScale = 1;
         Engine.Online = true;
         Store.PayNext = false;
+        foreach (string placement in new[] { "Banner_Android", "Interstitial_Android", "Rewarded_Android" }) Ads.SetReady(placement, true);
         Recorder.Clear();
     }
 
@@ -44,6 +45,33 @@ public sealed class World : IDisposable
         Engine.LoadScene("Main");
         if (!isSave) Inspector.Set(Object.FindObjectOfType<GameManager>(), "isSave", false);
         Engine.Step();
+    }
+
+    /// <summary>From the league to a running fight: PLAY, START, the FIGHT notice gone and the
+    /// drag tip, if shown, closed.</summary>
+    public void Fight()
+    {
+        Main();
+        NextFight();
+    }
+
+    public static void NextFight()
+    {
+        Click("UILeage/btnPlay");
+        Click("UIPreShow/btnStart");
+        Engine.Run(1.6f);
+        if (Time.timeScale == 0) Click("UIGameplay/tutorial/btnOk");
+    }
+
+    /// <summary>The components of type T on go and everything below it.</summary>
+    public static System.Collections.Generic.IEnumerable<T> Below<T>(GameObject go)
+    {
+        T own = go.GetComponent<T>();
+        if (own != null) yield return own;
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            foreach (T found in Below<T>(go.transform.GetChild(i).gameObject)) yield return found;
+        }
     }
 
     public static T Find<T>() where T : Component => Object.FindObjectOfType<T>();
