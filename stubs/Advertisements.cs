@@ -26,13 +26,9 @@ namespace UnityEngine.Advertisements
         internal static readonly HashSet<string> notReady = new HashSet<string>();
         private static readonly List<IUnityAdsListener> listeners = new List<IUnityAdsListener>();
 
-        public static bool isInitialized => initialized;
-
         public static void Initialize(string gameId) => initialized = true;
 
         public static void AddListener(IUnityAdsListener listener) => listeners.Add(listener);
-
-        public static void RemoveListener(IUnityAdsListener listener) => listeners.Remove(listener);
 
         public static bool IsReady(string placementId) => initialized && !notReady.Contains(placementId);
 

@@ -76,8 +76,6 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-
         public override bool Equals(object obj) => obj is Vector3 v && v == this;
         public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2;
         public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";

@@ -35,18 +35,9 @@ namespace UnityEngine
             Engine.QueueDestroy(obj);
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Cloner.Instantiate(original, parent, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
@@ -99,8 +90,6 @@ namespace UnityEngine
             components.Add(transform);
             if (!asset) Engine.AddRoot(this);
         }
-
-        public GameObject gameObject => this;
 
         public bool activeSelf => active;
 
@@ -272,7 +261,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
@@ -281,11 +270,7 @@ namespace UnityEngine
         public Quaternion rotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value, true);
-        }
+        public Transform parent => parentTransform;
 
         public Vector3 localPosition { get => local; set => local = value; }
 
@@ -304,8 +289,6 @@ namespace UnityEngine
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
-
-        public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -336,8 +319,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     [AttributeUsage(AttributeTargets.Field)]

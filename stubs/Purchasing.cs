@@ -47,7 +47,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.Add(new Product(id, type));
+            products.Add(new Product(id));
             return this;
         }
     }
@@ -59,14 +59,9 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        internal Product(string id, ProductType type)
-        {
-            definitionId = id;
-            this.type = type;
-        }
+        internal Product(string id) => definitionId = id;
 
         public string definitionId { get; }
-        public ProductType type { get; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
     }
 
