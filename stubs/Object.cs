@@ -145,7 +145,7 @@ namespace UnityEngine
         {
             for (Transform t = transform; t != null; t = t.parent)
             {
-                if (!t.gameObject.activeInHierarchy && !isAsset) continue;
+                if (!t.gameObject.activeInHierarchy) continue;
                 T found = t.gameObject.GetComponent<T>();
                 if (found != null) return found;
             }
