@@ -1,7 +1,9 @@
 using System;
 
 /// <summary>
-/// Typed broadcast: Trigger calls every handler of both events.
+/// Typed broadcast: Trigger calls the static handlers, then the dynamic ones.
+/// A dynamic handler waits for one answer: Trigger drops those it has called,
+/// and one added while they run waits for the next Trigger.
 /// </summary>
 public static class Eventon<T>
 {
@@ -11,6 +13,8 @@ public static class Eventon<T>
     public static void Trigger(T param)
     {
         EventStatic?.Invoke(param);
-        EventDynamic?.Invoke(param);
+        var dynamic = EventDynamic;
+        EventDynamic = null;
+        dynamic?.Invoke(param);
     }
 }

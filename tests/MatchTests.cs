@@ -239,10 +239,12 @@ public class MatchTests
         Assert.Contains("Rewarded_Android", Recorder.Ads);
 
         Player.OnHpMinus(100);
-        Engine.Step();
+        Recorder.Clear();
+        Engine.Run(0.5f);
         Assert.Null(Dialog<UIRevice>.Instance);
         Assert.True(World.At("UIFinish/lblGameOver").activeSelf);
         Assert.Equal(1, World.Find<CharacterManager>().GetLeaguageData().player.lose);
+        Assert.Equal(0, Player.GetHp());
     }
 
     [Fact]
