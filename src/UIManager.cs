@@ -48,7 +48,7 @@ public class UIManager : MonoBehaviour
         {
             return;
         }
-        dialog.transform.SetAsLastSibling();
+        // Keeps the order creation made: a dialog opened while this one was created stays above it.
         dialog.OnDialogBecameVisible();
     }
 

@@ -48,6 +48,8 @@ public class LeagueTests
         Assert.False(World.At("UILeage/tutorial").activeSelf);
     }
 
+    private static Transform Top() => UIManager.Instance.transform.GetChild(UIManager.Instance.transform.childCount - 1);
+
     [Fact]
     public void SeasonEndRewardsTheLeaderAndReseeds()
     {
@@ -60,12 +62,14 @@ public class LeagueTests
         Engine.Step();
 
         Assert.NotNull(Dialog<UILeageReward>.Instance);
+        Assert.Same(Dialog<UILeageReward>.Instance.transform, Top());
         Assert.Equal("2000", World.Text("UILeageReward/txtReward"));
         World.Click("UILeageReward/btnClose");
         Assert.Equal(2000, World.Find<CurrencyManager>().GetCurrency(Currency.coin));
         Assert.Equal(0, characters.GetLeaguageData().match);
         Assert.Equal(0, characters.GetLeaguageData().player.win);
         Assert.Equal("NEW SEASION STARTED!", World.Text("UIUnlocked/txtNote"));
+        Assert.Same(Dialog<UIUnlocked>.Instance.transform, Top());
         Assert.True(World.Find<TutorialManager>().GetData().isFirstLeague);
     }
 
@@ -83,6 +87,7 @@ public class LeagueTests
 
         Assert.Null(Dialog<UILeageReward>.Instance);
         Assert.Equal("NEW SEASION STARTED!", World.Text("UIUnlocked/txtNote"));
+        Assert.Same(Dialog<UIUnlocked>.Instance.transform, Top());
         Assert.Equal(0, characters.GetLeaguageData().match);
         Assert.All(characters.GetLeaguageData().bases, b => Assert.Equal(0, b.point));
         Assert.Equal(0, World.Find<CurrencyManager>().GetCurrency(Currency.coin));
