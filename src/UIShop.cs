@@ -379,6 +379,7 @@ public class UIShop : Dialog<UIShop> {
 			tabs[i].btn.image.color = tabs[i].Atlas.Equals(atlas) ? Color.green : Color.clear;
 		}
 		
+		EnablePrice(false);
 		InitAdapter();
 	}
 

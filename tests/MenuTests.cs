@@ -86,6 +86,13 @@ public class MenuTests
         currency.Collect(Currency.coin, 150);
         World.Click("UIShop/tabs/skin");
         World.Click("UIShop/content/1");
+        World.Click("UIShop/tabs/face");
+        Assert.False(World.At("UIShop/pricePanel").activeSelf);
+        Assert.False(Engine.Click(World.At("UIShop/pricePanel/btnBuy")));
+        Assert.Equal(250, currency.GetCurrency(Currency.coin));
+        Assert.False(characters.IsUnlocked(Atlas.face, 1));
+        World.Click("UIShop/tabs/skin");
+        World.Click("UIShop/content/1");
         World.Click("UIShop/pricePanel/btnBuy");
         Assert.Equal(1, characters.GetPlayerData().skin);
         Assert.Equal(50, currency.GetCurrency(Currency.coin));
