@@ -99,6 +99,11 @@ public class UIFinish : Dialog<UIFinish>
             UIPause.Hide();
         }
 
+        if (UIRevice.Instance != null)
+        {
+            UIRevice.Hide();
+        }
+
         if (btnClose != null)
         {
             // Added on every enable without removal, so reopening adds another close handler.

@@ -179,6 +179,20 @@ public class MatchTests
             Engine.Run(3);
             Assert.True(World.At("UIFinish/lblGameOver").activeSelf);
             Assert.False(World.At("UIFinish/lblVictory").activeSelf);
+
+            World.Click("UIFinish/btnClose");
+            World.NextFight();
+            Hold(Player, Enemy);
+            Enemy.enabled = false;
+            Player.OnHpMinus(100);
+            Engine.Run(3);
+            Assert.True(World.At("UIFinish/lblGameOver").activeSelf);
+            Assert.Null(Dialog<UIRevice>.Instance);
+            World.Click("UIFinish/btnClose");
+            Engine.Run(GameConfig.revivalTime + 1);
+            Assert.Null(Dialog<UIFinish>.Instance);
+            LeagueBase player = World.Find<CharacterManager>().GetLeaguageData().player;
+            Assert.Equal((3, 2), (player.win + player.lose, player.lose));
         }
         finally
         {
