@@ -1,7 +1,7 @@
 // Stand-in of the Unity Ads service (UnityEngine.Advertisements): no ad is fetched or shown. A
-// placement is ready once the service is initialized; Show tells each listener that the ad started
-// at once and that it finished on a later frame, as a real ad ends after it has played. Only a
-// test's own call (StandIn.Ads.SetReady) makes a placement not ready.
+// placement is ready once the service is initialized and while the internet is reachable, as a
+// real ad service fetches its ads online; Show tells each listener that the ad started at once and
+// that it finished on a later frame, as a real ad ends after it has played.
 using System.Collections.Generic;
 using System.Linq;
 using StandIn;
@@ -23,14 +23,13 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         internal static bool initialized;
-        internal static readonly HashSet<string> notReady = new HashSet<string>();
         private static readonly List<IUnityAdsListener> listeners = new List<IUnityAdsListener>();
 
         public static void Initialize(string gameId) => initialized = true;
 
         public static void AddListener(IUnityAdsListener listener) => listeners.Add(listener);
 
-        public static bool IsReady(string placementId) => initialized && !notReady.Contains(placementId);
+        public static bool IsReady(string placementId) => initialized && Engine.Online;
 
         public static void Show(string placementId)
         {
@@ -58,19 +57,6 @@ namespace UnityEngine.Advertisements
             public static void SetPosition(BannerPosition position) { }
 
             public static void Show(string placementId) => Recorder.Ads.Add("banner " + placementId);
-        }
-    }
-}
-
-namespace StandIn
-{
-    /// <summary>Test-only control of the ad stand-in.</summary>
-    public static class Ads
-    {
-        public static void SetReady(string placementId, bool ready)
-        {
-            if (ready) UnityEngine.Advertisements.Advertisement.notReady.Remove(placementId);
-            else UnityEngine.Advertisements.Advertisement.notReady.Add(placementId);
         }
     }
 }

@@ -276,6 +276,7 @@ public class MatchTests
         Assert.Equal(1, Time.timeScale);
         Assert.DoesNotContain("Rewarded_Android", Recorder.Ads);
 
+        Engine.Online = true;
         World.Click("UIRevice/btnClose");
         Assert.True(World.At("UIFinish/lblGameOver").activeSelf);
 
@@ -334,29 +335,30 @@ public class MatchTests
     {
         using World world = new World();
         world.Fight();
-        Player.OnHpMinus(100);
+        Engine.Online = false;
+        Enemy.OnHpMinus(100);
         Engine.Step();
-        Ads.SetReady("Rewarded_Android", false);
-        World.Click("UIRevice/btnRevival");
+        Assert.NotNull(Dialog<UIFinish>.Instance);
         Assert.NotNull(Dialog<UINoAd>.Instance);
         Assert.Equal(0, Time.timeScale);
-        Assert.False(World.At("UIRevice/btnRevival").GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.DoesNotContain("Rewarded_Android", Recorder.Ads);
 
+        AdState? reported = null;
+        Eventon<AdState>.EventDynamic += state => reported = state;
         World.Click("UINoAd/btnOk");
         Assert.Equal(1, Time.timeScale);
-        Assert.True(World.At("UIRevice/btnRevival").GetComponent<UnityEngine.UI.Button>().interactable);
-        Assert.NotNull(Dialog<UIRevice>.Instance);
+        Assert.Equal(AdState.failed, reported);
     }
 
     [Fact]
     public void TheBannerIsRetriedEachSecondUntilReady()
     {
         using World world = new World();
-        Ads.SetReady("Banner_Android", false);
+        Engine.Online = false;
         world.Main();
         Engine.Run(2);
         Assert.Empty(Recorder.Ads);
-        Ads.SetReady("Banner_Android", true);
+        Engine.Online = true;
         Engine.Run(1.1f);
         Assert.Equal(new[] { "banner Banner_Android" }, Recorder.Ads);
     }

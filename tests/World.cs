@@ -32,7 +32,6 @@ public sealed class World : IDisposable
         Time.timeScale = 1;
         Engine.Online = true;
         Store.PayNext = false;
-        foreach (string placement in new[] { "Banner_Android", "Interstitial_Android", "Rewarded_Android" }) Ads.SetReady(placement, true);
         Recorder.Clear();
     }
 
