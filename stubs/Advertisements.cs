@@ -22,7 +22,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        internal static bool initialized;
+        private static bool initialized;
         private static readonly List<IUnityAdsListener> listeners = new List<IUnityAdsListener>();
 
         public static void Initialize(string gameId) => initialized = true;

@@ -163,27 +163,28 @@ public class MatchTests
         {
             GameConfig.matchDuration = 4;
             using World world = new World();
-            world.Fight();
-            Hold(Player, Enemy);
-            Enemy.enabled = false;
+            void HeldFight()
+            {
+                World.NextFight();
+                Hold(Player, Enemy);
+                Enemy.enabled = false;
+            }
+            world.Main();
+            HeldFight();
             Engine.Run(1.5f);
             Assert.Null(Dialog<UIFinish>.Instance);
             Engine.Run(1.5f);
             Assert.True(World.At("UIFinish/lblVictory").activeSelf);
 
             World.Click("UIFinish/btnClose");
-            World.NextFight();
-            Hold(Player, Enemy);
-            Enemy.enabled = false;
+            HeldFight();
             Player.OnHpMinus(1);
             Engine.Run(3);
             Assert.True(World.At("UIFinish/lblGameOver").activeSelf);
             Assert.False(World.At("UIFinish/lblVictory").activeSelf);
 
             World.Click("UIFinish/btnClose");
-            World.NextFight();
-            Hold(Player, Enemy);
-            Enemy.enabled = false;
+            HeldFight();
             Player.OnHpMinus(100);
             Engine.Run(3);
             Assert.True(World.At("UIFinish/lblGameOver").activeSelf);
