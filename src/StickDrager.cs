@@ -41,9 +41,8 @@ public class StickDrager : ToggleBehaviour
 		{
 			Vector2 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			Vector3 position = new Vector2(mousePosition.x, mousePosition.y);
-			// Overlap is tested at the handle's previous position, before it follows the finger,
-			// so the clamp check lags one frame.
-			bool isClamp = Physics2D.OverlapCircle(handle.transform.position, 0.01f, clampLayer);
+			// Overlap is tested where the finger is, the position the handle moves to.
+			bool isClamp = Physics2D.OverlapCircle(position, 0.01f, clampLayer);
 			handle.transform.position = position;
 
 			// Direction is taken before clamping, so it follows the finger even when the handle is

@@ -106,7 +106,8 @@ public class UIFinish : Dialog<UIFinish>
 
         if (btnClose != null)
         {
-            // Added on every enable without removal, so reopening adds another close handler.
+            // Removed first, so a reopened dialog keeps one close handler.
+            btnClose.onClick.RemoveListener(OnClose);
             btnClose.onClick.AddListener(OnClose);
         }
 

@@ -117,7 +117,8 @@ public class UIGameplay : Dialog<UIGameplay>
 
         if(btnPausing != null)
         {
-            // Listener is added on every enable, so pause handlers stack if the HUD is reopened.
+            // The listener of an earlier opening is dropped, so a reopened HUD pauses once a tap.
+            btnPausing.onClick.RemoveAllListeners();
             btnPausing.onClick.AddListener(() => {
 
                 // IGNORE

@@ -30,7 +30,9 @@ public class UIPause : Dialog<UIPause> {
         // Pauses the game; both buttons and OnClose restore originTime before hiding.
         Time.timeScale = 0.0f;
 
+        // Each button drops the listener of an earlier opening, so one tap runs it once.
         if (btnQuit != null) {
+            btnQuit.onClick.RemoveAllListeners();
             btnQuit.onClick.AddListener(() => {
                 Time.timeScale = GameConfig.originTime;
                 UIFinish.Show();
@@ -40,6 +42,7 @@ public class UIPause : Dialog<UIPause> {
             });
         }
         if (btnPlay != null) {
+            btnPlay.onClick.RemoveAllListeners();
             btnPlay.onClick.AddListener(() => {
                 Time.timeScale = GameConfig.originTime;
                 Hide();

@@ -54,8 +54,7 @@ public class UIPreShow : Dialog<UIPreShow> {
         tutorialManager.SetTutorial(data);
     }
     /// <summary>
-    /// Listeners are added on every enable and never removed, so reopening stacks another handler
-    /// on each button.
+    /// Init wires the buttons on every enable, dropping the listeners of an earlier opening first.
     /// </summary>
     void OnEnable() { Init(); }
     /// <summary>
@@ -71,6 +70,7 @@ public class UIPreShow : Dialog<UIPreShow> {
     void Init() {
         ShowTutorial();
         if (btnStart != null) {
+            btnStart.onClick.RemoveAllListeners();
             btnStart.onClick.AddListener(() => {
                 Eventon<GameState>.Trigger(GameState.Play);
                 UILeage.Hide();
@@ -88,6 +88,7 @@ public class UIPreShow : Dialog<UIPreShow> {
         }
 
         if (btnClose != null) {
+            btnClose.onClick.RemoveListener(OnClose);
             btnClose.onClick.AddListener(OnClose);
         }
 

@@ -49,7 +49,8 @@ public class UIRevice : Dialog<UIRevice> {
     }
     void OnEnable() {
         if (btnRevival != null) {
-            // A new listener is added each time the dialog is enabled.
+            // The listener of an earlier opening is dropped, so one tap asks for one ad.
+            btnRevival.onClick.RemoveAllListeners();
             btnRevival.onClick.AddListener(() => {
                 if (AdController.IsConnecting())
                 {
@@ -90,6 +91,7 @@ public class UIRevice : Dialog<UIRevice> {
         }
 
         if (btnClose != null) {
+            btnClose.onClick.RemoveListener(OnClose);
             btnClose.onClick.AddListener(OnClose);
         }
 

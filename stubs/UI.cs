@@ -75,6 +75,11 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
 
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
+
+        /// <summary>Removes the listeners added in code; the calls set in the inspector stay.</summary>
+        public void RemoveAllListeners() => listeners.Clear();
+
         public void Invoke()
         {
             InvokePersistent(new object[0]);
@@ -87,6 +92,8 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+
+        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

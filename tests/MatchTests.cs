@@ -332,6 +332,19 @@ public class MatchTests
     }
 
     [Fact]
+    public void APauseKeptWhenClosedQuitsOnceATapWhenReopened()
+    {
+        using World world = new World();
+        world.Fight();
+        World.Click("UIGameplay/btnPausing");
+        World.Keep<UIPause>();
+        World.Click("UIPause/btnPlay");
+        World.Click("UIGameplay/btnPausing");
+        World.Click("UIPause/btnQuit");
+        Assert.Equal(1, World.Find<CharacterManager>().GetLeaguageData().player.lose);
+    }
+
+    [Fact]
     public void WithNoRewardedAdTheNoAdNoticeStopsTimeAndReportsTheAdFailed()
     {
         using World world = new World();

@@ -73,6 +73,10 @@ public sealed class World : IDisposable
         }
     }
 
+    /// <summary>The open dialog T is hidden, not destroyed, when it closes, and its next opening
+    /// shows it again.</summary>
+    public static void Keep<T>() where T : Dialog<T> => Dialog<T>.Instance.DestroyWhenClosed = false;
+
     public static T Find<T>() where T : Component => Object.FindObjectOfType<T>();
 
     public static GameObject At(string path) => Engine.Find(path);
