@@ -22,6 +22,8 @@ public class BtnTab : MonoBehaviour
     {
         if (Btn != null)
         {
+            // The listener of an earlier enable is dropped, so one click switches the tab once.
+            Btn.onClick.RemoveAllListeners();
             Btn.onClick.AddListener(() => 
             {
                 // The event fires before the shop dialog switches tab, and fires even when no shop

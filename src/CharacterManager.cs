@@ -595,9 +595,9 @@ public class CharacterManager : MonoBehaviour
         }
 
         var tutorial = Singleton<TutorialManager>.Instance;
-        // Requires a TutorialManager instance; marks the first league as done so later seasons use
-        // dataset order.
-        if (tutorial.GetData().isFirstLeague) {
+        // Marks the first league as done so later seasons use dataset order; with no
+        // TutorialManager there is nothing to mark.
+        if (tutorial == null || tutorial.GetData().isFirstLeague) {
             return;
         }
         tutorial.GetData().isFirstLeague = true;

@@ -23,7 +23,9 @@ public class PurchaseAdapter : MonoBehaviour
 	#region Built-in functions
 	private void OnEnable()
 	{
-		if (!Button.IsNull()) Button.onClick.AddListener(OnPurchase);
+		if (Button.IsNull()) return;
+		Button.onClick.RemoveListener(OnPurchase);
+		Button.onClick.AddListener(OnPurchase);
 	}
 	private void OnPurchase()
 	{

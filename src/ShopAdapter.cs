@@ -63,9 +63,10 @@ public class ShopAdapter : ToggleBehaviour
 	#region Built-in functions
 	private void Init()
 	{
-		// Called on every appear; each call adds another click listener to the same button.
-		if (Btn != null)
-			Btn.onClick.AddListener(delegate
+		// Called on every appear; the listener of an earlier appearance is dropped first.
+		if (Btn == null) return;
+		Btn.onClick.RemoveAllListeners();
+		Btn.onClick.AddListener(delegate
 			{
 				if (CharacterMng.IsNull() || Dialog<UIShop>.Instance == null) return;
 				Atlas shop = Dialog<UIShop>.Instance.GetShop();

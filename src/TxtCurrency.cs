@@ -52,8 +52,8 @@ public class TxtCurrency : ToggleBehaviour
     {
         if(btnPurchase != null)
         {
-            // Listener is added on every appear and never removed, so repeated appear cycles stack
-            // extra handlers on the button.
+            // Removed first, so repeated appear cycles keep one handler on the button.
+            btnPurchase.onClick.RemoveListener(UIPurchase.Show);
             btnPurchase.onClick.AddListener(UIPurchase.Show);
         }
 
@@ -116,7 +116,7 @@ public class TxtCurrency : ToggleBehaviour
         {
             // Step is a tenth of the whole-number gap, at least 1: gap 250 gives 25, gap 9 gives
             // 1.
-            increase = (int)(max - curren) *10 /100;
+            increase = (long)(max - curren) *10 /100;
             if(increase <= 1)
             {
                 increase = 1;
@@ -132,7 +132,7 @@ public class TxtCurrency : ToggleBehaviour
               if (curren > max)
         {
             // Same tenth-of-gap rule going down when the balance drops, e.g. after a purchase.
-            increase = (int)(curren - max) * 10 / 100;
+            increase = (long)(curren - max) * 10 / 100;
             if (increase <= 1)
             {
                 increase = 1;

@@ -84,8 +84,8 @@ public class UIGym : Dialog<UIGym> {
     }
 
     /// <summary>
-    /// Listeners are added on every enable and never removed here, so each reopen adds another copy
-    /// of every handler.
+    /// Each button drops the listener of an earlier opening before its own is added, so one tap
+    /// runs one handler.
     /// </summary>
     private void OnEnable() {
         ShowTutorial();
@@ -97,6 +97,7 @@ public class UIGym : Dialog<UIGym> {
         if (btnBack != null) {
             // Back steps out of a chosen stat to the choice view first; it closes the dialog only
             // from None.
+            btnBack.onClick.RemoveAllListeners();
             btnBack.onClick.AddListener(() => {
                 switch (state) {
                     case GymState.None:
@@ -119,6 +120,7 @@ public class UIGym : Dialog<UIGym> {
         }
 
         if (btnCritUpgrade != null) {
+            btnCritUpgrade.onClick.RemoveAllListeners();
             btnCritUpgrade.onClick.AddListener(() => {
                 state = GymState.Crit;
                 btnCritUpgrade.gameObject.SetActive(false);
@@ -149,6 +151,7 @@ public class UIGym : Dialog<UIGym> {
         }
 
         if (btnStunUpgrade != null) {
+            btnStunUpgrade.onClick.RemoveAllListeners();
             btnStunUpgrade.onClick.AddListener(() => {
                 state = GymState.Stun;
                 btnStunUpgrade.gameObject.SetActive(false);
@@ -176,6 +179,9 @@ public class UIGym : Dialog<UIGym> {
         }
 
         if (btnUpgrade != null) {
+            // A lock left by a purchase whose re-enable stopped with the dialog ends here.
+            btnUpgrade.interactable = true;
+            btnUpgrade.onClick.RemoveAllListeners();
             btnUpgrade.onClick.AddListener(() => {
                 // Both managers are required, because a purchase reads the price from one and pays
                 // through the other.

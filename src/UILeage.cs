@@ -73,15 +73,17 @@ public class UILeage : Dialog<UILeage> {
         PlaySound();
         ShowTutorial();
 
+        // Each button drops the listeners of an earlier opening, so one tap runs one handler.
         if (btnSetting != null) {
+            btnSetting.onClick.RemoveAllListeners();
             btnSetting.onClick.AddListener(() => UISetting.Show());
         }
         if (btnClose != null) {
-            // Listeners are added on every enable and never removed here, so each reopen adds
-            // another copy.
+            btnClose.onClick.RemoveListener(Hide);
             btnClose.onClick.AddListener(Hide);
         }
         if (btnPlay != null) {
+            btnPlay.onClick.RemoveAllListeners();
             btnPlay.onClick.AddListener(() => {
                 UIPreShow.Show();
                 if (tutorial != null) {
@@ -90,9 +92,11 @@ public class UILeage : Dialog<UILeage> {
             });
         }
         if (btnShop != null) {
+            btnShop.onClick.RemoveAllListeners();
             btnShop.onClick.AddListener(() => UIShop.Show());
         }
         if (btnGym != null) {
+            btnGym.onClick.RemoveAllListeners();
             btnGym.onClick.AddListener(() => UIGym.Show());
         }
 
@@ -118,8 +122,9 @@ public class UILeage : Dialog<UILeage> {
         // Example: 7 champions give 8 rows, row 0 and rows 1 to 7 for the seven rankings.
         int count = CharacterMng.GetChampions().Length + 1;
 
+        // Rows left from an earlier opening are kept; only the missing ones are added.
         string path = "Prefab/UI/Common/league_adapter";
-        for (int i = 0; i < count; i++) {
+        for (int i = grid.GetComponentsInChildren<LeagueAdapter>().Length; i < count; i++) {
             GameObject clone = ObjectManager
                 .Call<GameObject> (CharacterMng.transform, grid.position, path, true);
             if (clone == null) {

@@ -31,6 +31,7 @@ public class UILeageReward : Dialog<UILeageReward> {
 
     private void OnEnable() {
         if (btnClose != null) {
+            btnClose.onClick.RemoveListener(OnClose);
             btnClose.onClick.AddListener(OnClose);
         }
         if (txtReward != null) {

@@ -22,10 +22,11 @@ public class UIPurchase : Dialog<UIPurchase> {
 
     public static void Show() { Open(); }
     void OnEnable() {
-        // Runs on every enable without clearing content, so each reopening adds another full set
-        // of adapters.
+        // Runs on every enable; adapters from an earlier opening stay and only missing ones are
+        // added.
         InitAdapter();
         if (btnClose != null) {
+            btnClose.onClick.RemoveListener(OnClose);
             btnClose.onClick.AddListener(OnClose);
         }
     }
@@ -36,7 +37,7 @@ public class UIPurchase : Dialog<UIPurchase> {
 
         int count = PurchaseMng.products.Length;
         string key = "Prefab/UI/Common/purchase_adapter";
-        for (int i = 0; i < count; i++) {
+        for (int i = content.GetComponentsInChildren<PurchaseAdapter>().Length; i < count; i++) {
             GameObject item = ObjectManager.Call<GameObject>(PurchaseMng.transform,
                 content.position,
                 key, true);

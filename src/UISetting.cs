@@ -20,6 +20,7 @@ public class UISetting : Dialog<UISetting> {
         }
 
         if (btnClose != null) {
+            btnClose.onClick.RemoveListener(OnClose);
             btnClose.onClick.AddListener(OnClose);
         }
 
@@ -31,7 +32,8 @@ public class UISetting : Dialog<UISetting> {
             // Set before the listener is added, so loading the stored volume does not trigger a
             // volume change.
             sldMusic.value = mAudioMng.GetMusic().volume;
-            // A listener is added each time the dialog opens.
+            // The listener of an earlier opening is dropped before this one is added.
+            sldMusic.onValueChanged.RemoveAllListeners();
             sldMusic.onValueChanged.AddListener((float value) => {
                 SetMusicVolume(sldMusic.value);
             });
@@ -39,6 +41,7 @@ public class UISetting : Dialog<UISetting> {
 
         if (sldSound != null) {
             sldSound.value = mAudioMng.GetSound().volume;
+            sldSound.onValueChanged.RemoveAllListeners();
             sldSound.onValueChanged.AddListener((float value) => {
                 SetSoundVolume(sldSound.value);
             });

@@ -90,17 +90,19 @@ public class UIShop : Dialog<UIShop> {
 	private GameObject powerTutorial;
 
 	/// <summary>
-	/// Listeners are added on every enable and never removed here, so each reopen stacks another
-	/// OnClose and Buy handler on the same buttons.
+	/// The OnClose and Buy listeners are removed before they are added, so a reopened dialog keeps
+	/// one of each.
 	/// </summary>
 	private void OnEnable() {
 		ShowTutorial();
 
 		if(btnClose != null) {
+			btnClose.onClick.RemoveListener(OnClose);
 			btnClose.onClick.AddListener(OnClose);
 		}
 
 		if(btnBuy != null) {
+			btnBuy.onClick.RemoveListener(Buy);
 			btnBuy.onClick.AddListener(Buy);
 		}
 

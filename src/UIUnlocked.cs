@@ -26,6 +26,7 @@ public class UIUnlocked : Dialog<UIUnlocked> {
 
 	private void OnEnable() {
 		if(btnClose != null) {
+			btnClose.onClick.RemoveListener(OnClose);
 			btnClose.onClick.AddListener(OnClose);
 		}
 

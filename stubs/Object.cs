@@ -179,6 +179,10 @@ namespace UnityEngine
         public T GetComponent<T>() => owner.GetComponent<T>();
 
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+
+        /// <summary>The components of type T on this object and its active descendants.</summary>
+        public T[] GetComponentsInChildren<T>() =>
+            owner.SelfAndDescendants().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToArray();
     }
 
     public class Behaviour : Component

@@ -79,6 +79,7 @@ public class LeagueTests
         using World world = new World();
         world.Main();
         CharacterManager characters = World.Find<CharacterManager>();
+        Object.Destroy(World.Find<TutorialManager>().gameObject);
         characters.AddPoint("Shadow", true);
         for (int i = 0; i < 5; i++) characters.AddPoint(false);
         World.Click("UILeage/btnClose");
@@ -91,6 +92,7 @@ public class LeagueTests
         Assert.Equal(0, characters.GetLeaguageData().match);
         Assert.All(characters.GetLeaguageData().bases, b => Assert.Equal(0, b.point));
         Assert.Equal(0, World.Find<CurrencyManager>().GetCurrency(Currency.coin));
+        Assert.Empty(Recorder.Errors);
     }
 
     [Fact]

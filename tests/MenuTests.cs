@@ -185,6 +185,61 @@ public class MenuTests
     }
 
     [Fact]
+    public void MenusKeptWhenClosedRunOneHandlerATapAndKeepTheirRowsWhenReopened()
+    {
+        using World world = new World();
+        world.Main();
+        CharacterManager characters = World.Find<CharacterManager>();
+        CurrencyManager currency = World.Find<CurrencyManager>();
+        currency.Collect(Currency.coin, 1000);
+        World.Keep<UILeage>();
+        World.Click("UILeage/btnGym");
+        World.Keep<UIGym>();
+        World.Click("UIGym/btnCritUpgrade");
+        World.Click("UIGym/btnUpgrade");
+        World.Click("UIGym/btnBack");
+        World.Click("UIGym/btnBack");
+        World.Click("UILeage/btnGym");
+        World.Click("UIGym/btnCritUpgrade");
+        World.Click("UIGym/btnUpgrade");
+        Assert.Equal(12, characters.GetPlayerData().critRate);
+        Assert.Equal(750, currency.GetCurrency(Currency.coin));
+        World.Click("UIGym/btnBack");
+        World.Click("UIGym/btnBack");
+
+        World.Click("UILeage/btnShop");
+        World.Keep<UIShop>();
+        World.Click("UIShop/btnClose");
+        World.Click("UILeage/btnShop");
+        World.Click("UIShop/content/1");
+        World.Click("UIShop/pricePanel/btnBuy");
+        Assert.Equal(550, currency.GetCurrency(Currency.coin));
+        World.Click("UIUnlocked/btnClose");
+        World.Click("UIShop/btnClose");
+
+        World.Click("UILeage/coins/btnPurchase");
+        World.Keep<UIPurchase>();
+        World.Click("UIPurchase/btnClose");
+        World.Click("UILeage/coins/btnPurchase");
+        Assert.Equal(3, Cells("UIPurchase"));
+        World.Click("UIPurchase/btnClose");
+
+        for (int season = 1; season <= 2; season++)
+        {
+            for (int i = 0; i < 5; i++) characters.AddPoint(true);
+            World.Click("UILeage/btnClose");
+            UILeage.Show();
+            Engine.Step();
+            if (season == 1) World.Keep<UILeageReward>();
+            World.Click("UILeageReward/btnClose");
+            World.Click("UIUnlocked/btnClose");
+        }
+        Assert.Equal(4550, currency.GetCurrency(Currency.coin));
+        Assert.Equal(6, Enumerable.Range(0, World.At("UILeage/grid").transform.childCount).Count() - 1);
+        Assert.Empty(Recorder.Errors);
+    }
+
+    [Fact]
     public void CoinPacksGrantOnlyWhatTheStorePaysFor()
     {
         using World world = new World();
