@@ -17,10 +17,16 @@ public class Admanager : MonoBehaviour, IUnityAdsListener
 
         Advertisement.Initialize(gameId);
         // Registering here routes the ready, error, start and finish callbacks below for every
-        // placement.
+        // placement, until OnDestroy removes it.
         Advertisement.AddListener(this);
 
         ShowBaner();
+    }
+
+    void OnDestroy()
+    {
+        // A destroyed manager hears no more ad results.
+        Advertisement.RemoveListener(this);
     }
 
     public void PlayAd()

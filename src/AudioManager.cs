@@ -193,7 +193,7 @@ public class AudioManager : MonoBehaviour
 
     private void AddLoopAudioClip(AUDIO_KIND kind, AudioClip clip, float time)
     {
-        if(IsLoopAudioClipNull(kind, clip))
+        if(!IsLoopAudioClipNull(kind, clip))
         {
             LoopAudioClip loopAudioClip = new LoopAudioClip()
             {
@@ -237,6 +237,13 @@ public class AudioManager : MonoBehaviour
                     music.PlayOneShot(clip);
                 }
                 break;
+            case AUDIO_KIND.ALL:
+                if (music != null && sound != null)
+                {
+                    sound.PlayOneShot(clip);
+                    music.PlayOneShot(clip);
+                }
+                break;
         }
         // Each pass starts the next one and stores its handle, which Stop uses to end the chain.
         replayCoroutine = StartCoroutine(OnReplay(kind, clip));
@@ -275,6 +282,12 @@ public class AudioManager : MonoBehaviour
         }
         if (isLoop)
         {
+            // One replay chain runs at a time: a new loop ends the earlier one, which Stop could
+            // no longer reach once its handle is replaced.
+            if (replayCoroutine != null)
+            {
+                StopCoroutine(replayCoroutine);
+            }
             replayCoroutine = StartCoroutine(OnReplay(kind, clip));
         }
     }
@@ -320,8 +333,7 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the stored flags are flipped here. AudioSource.mute is left untouched and is set from
-    /// these flags in Load.
+    /// Flips the stored flags and mutes or unmutes the sources to match, as Load does.
     /// </summary>
     public void OnAudioInverse(AUDIO_KIND kind)
     {
@@ -333,6 +345,7 @@ public class AudioManager : MonoBehaviour
                     return;
                 }
                 audioData.isSound = !audioData.isSound;
+                sound.mute = !audioData.isSound;
                 break;
             case AUDIO_KIND.MUSIC:
                 if (IsAudioSourceNull(music))
@@ -340,6 +353,7 @@ public class AudioManager : MonoBehaviour
                     return;
                 }
                 audioData.isMusic = !audioData.isMusic;
+                music.mute = !audioData.isMusic;
                 break;
             case AUDIO_KIND.ALL:
                 if (IsAudioSourceNull(music) || IsAudioSourceNull(sound))
@@ -348,6 +362,8 @@ public class AudioManager : MonoBehaviour
                 }
                 audioData.isSound = !audioData.isSound;
                 audioData.isMusic = !audioData.isMusic;
+                sound.mute = !audioData.isSound;
+                music.mute = !audioData.isMusic;
                 break;
         }
         Save();

@@ -29,6 +29,8 @@ namespace UnityEngine.Advertisements
 
         public static void AddListener(IUnityAdsListener listener) => listeners.Add(listener);
 
+        public static void RemoveListener(IUnityAdsListener listener) => listeners.Remove(listener);
+
         public static bool IsReady(string placementId) => initialized && Engine.Online;
 
         public static void Show(string placementId)
@@ -46,11 +48,7 @@ namespace UnityEngine.Advertisements
             });
         }
 
-        private static List<IUnityAdsListener> Live()
-        {
-            listeners.RemoveAll(l => l is Object o && o == null);
-            return listeners.ToList();
-        }
+        private static List<IUnityAdsListener> Live() => listeners.ToList();
 
         public static class Banner
         {

@@ -172,6 +172,14 @@ public class LibraryTests
         audio.Stop(AUDIO_KIND.MUSIC);
         Engine.Run(4);
         Assert.Equal(new[] { "music: song", "music: song", "music: stop" }, Recorder.Sounds);
+
+        Recorder.Clear();
+        audio.Play(AUDIO_KIND.ALL, bell, true);
+        Engine.Run(1.1f);
+        audio.Play(AUDIO_KIND.MUSIC, song, true);
+        audio.Stop(AUDIO_KIND.MUSIC);
+        Engine.Run(4);
+        Assert.Equal(new[] { "sound: bell", "music: bell", "sound: bell", "music: bell", "music: song", "music: stop" }, Recorder.Sounds);
     }
 
     [Fact]
@@ -181,7 +189,7 @@ public class LibraryTests
         AudioManager audio = Audio();
         audio.OnAudioInverse(AUDIO_KIND.SOUND);
         Assert.False(audio.GetAudiosData().isSound);
-        Assert.False(audio.GetSound().mute);
+        Assert.True(audio.GetSound().mute);
         audio.OnAudioInverse(AUDIO_KIND.ALL);
         Assert.True(audio.GetAudiosData().isSound);
         Assert.False(audio.GetAudiosData().isMusic);
