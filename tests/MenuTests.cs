@@ -9,7 +9,7 @@ public class MenuTests
 {
     private static float Fill(string path) => World.At(path).GetComponent<Image>().fillAmount;
 
-    private static int Cells(string dialog) => Enumerable.Range(0, World.At(dialog + "/content").transform.childCount).Count();
+    private static int Cells(string dialog) => World.At(dialog + "/content").transform.childCount;
 
     [Fact]
     public void PreMatchShowsBothFightersAndCloseReturnsTheModels()
@@ -235,7 +235,7 @@ public class MenuTests
             World.Click("UIUnlocked/btnClose");
         }
         Assert.Equal(4550, currency.GetCurrency(Currency.coin));
-        Assert.Equal(6, Enumerable.Range(0, World.At("UILeage/grid").transform.childCount).Count() - 1);
+        Assert.Equal(6, World.At("UILeage/grid").transform.childCount - 1);
         Assert.Empty(Recorder.Errors);
     }
 
