@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A fresh start for each test: an empty save folder, no scene objects, normal time and no
+/// A fresh start for each test: an empty save folder, a fixed random seed, no scene objects, normal time and no
 /// handlers left on the game's events by earlier tests.
 /// </summary>
 public sealed class World : IDisposable
@@ -29,6 +29,8 @@ public sealed class World : IDisposable
                 events.GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
             }
         }
+        // The same crits, stuns and sides on every run.
+        UnityEngine.Random.InitState(0);
         Time.timeScale = 1;
         Engine.Online = true;
         Store.PayNext = false;
