@@ -7,8 +7,8 @@ using Object = UnityEngine.Object;
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A fresh start for each test: an empty save folder, a fixed random seed, no scene objects, normal time and no
-/// handlers left on the game's events by earlier tests.
+/// A fresh start for each test: an empty save folder, a fixed random seed, no scene objects,
+/// normal time and no handlers left on the game's events by earlier tests.
 /// </summary>
 public sealed class World : IDisposable
 {
